@@ -28,6 +28,33 @@ namespace FENTEDOR
     }
 
     //
+    // Panel enumerations
+    //
+    /// <summary>
+    /// Indices of the save-points list "1", "10", "100", "1000".
+    /// </summary>
+    public enum SavePoints
+    {
+        Pts1 = 0,
+        Pts10 = 1,
+        Pts100 = 2,
+        Pts1000 = 3
+    }
+
+    /// <summary>
+    /// Order of the six value rows and visibility check boxes.
+    /// </summary>
+    public enum DataIndices
+    {
+        X = 0,
+        Y = 1,
+        Z = 2,
+        B = 3,
+        Ts = 4,
+        Ta = 5
+    }
+
+    //
     // Delegates
     //
     public delegate void StartStopClickEventHandler(object sender, StartStopClickEventArgs e);

@@ -1091,4 +1091,17 @@ namespace FENTEDOR
 		public readonly string DirectoryPath;
 		public readonly string FileName;
 	}
+	/// <summary>
+	/// Класс описывает исключение, возникающее при ошибке обмена с контроллером магнитометра.
+	/// </summary>
+	public class HID_StatusException : Exception
+	{
+		/// <summary>
+		/// Конструктор класса.
+		/// </summary>
+		/// <param name="message">Переменная string типа, описывающая сообщение об ошибке.</param>
+		public HID_StatusException(string message) : base(message)
+		{
+		}
+	}
 }
