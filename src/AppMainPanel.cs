@@ -343,7 +343,7 @@ namespace FENTEDOR
                 Refresh();
                 //Tool Tips
                 ToolTip ToolTipCollapseMarkers = new ToolTip();
-                ToolTipCollapseMarkers.SetToolTip(this, "Shows / hides Panel Control");
+                ToolTipCollapseMarkers.SetToolTip(this, AppStrings.MainPanelCollapseMarkerMagneticTtText);
             }
             protected override void OnMouseLeave(System.EventArgs e)
             {
@@ -426,7 +426,7 @@ namespace FENTEDOR
                 Refresh();
                 //Tool Tips
                 ToolTip ToolTipCollapseMarkers = new ToolTip();
-                ToolTipCollapseMarkers.SetToolTip(this, "Shows / hides Panel Temperature");
+                ToolTipCollapseMarkers.SetToolTip(this, AppStrings.MainPanelCollapseMarkerTemperatureTtText);
             }
             protected override void OnMouseLeave(System.EventArgs e)
             {

@@ -90,8 +90,7 @@ namespace FENTEDOR
                                                null,
                                                toolsMenuEventHandler);
             miToolsPID.Name = "miToolsPID";
-            // This item reuses the calibration tooltip text.
-            miToolsPID.ToolTipText = AppStrings.MenuStripToolsCalibrationTtText;
+            miToolsPID.ToolTipText = AppStrings.MenuStripToolsPidTtText;
 
             ToolStripMenuItem ToolsMenu = new ToolStripMenuItem(AppStrings.MenuStripToolsText);
             ToolsMenu.DropDownItems.Add(miToolsCalibration);
