@@ -20,6 +20,7 @@ namespace FENTEDOR.Tests
 
         public AppMainForm Form { get; private set; }
         public readonly string Readings;
+        readonly string storedBefore;
 
         public AppFixture()
         {
@@ -33,6 +34,7 @@ namespace FENTEDOR.Tests
             Environment.SetEnvironmentVariable("MG_DEVICE_READINGS", Readings);
 
             // The program starts in the language that the registry holds.
+            storedBefore = StoredLanguage();
             SetStoredLanguage("Bulgarian");
 
             var ready = new ManualResetEventSlim();
@@ -51,6 +53,7 @@ namespace FENTEDOR.Tests
         public void Dispose()
         {
             Post(() => Application.ExitThread());
+            SetStoredLanguage(storedBefore ?? "English");
         }
 
         public static void SetStoredLanguage(string language)
@@ -63,6 +66,7 @@ namespace FENTEDOR.Tests
         public static string StoredLanguage()
         {
             RegistryKey key = Registry.CurrentUser.OpenSubKey("Software\\StudioMG");
+            if (key == null) return null;
             string language = (string)key.GetValue("Language");
             key.Close();
             return language;

@@ -52,23 +52,21 @@ namespace FENTEDOR.Tests
                 Button write = Button(dialog, AppStrings.PidBoxButtonWriteText);
                 CheckBox eeprom = App.Ui(() => AppFixture.Find<CheckBox>(dialog, c => true));
 
-                Type(boxes, "1.5", "2.25", "0.125");
-                App.Click(write);
+                Action<string[]> typeAndWrite = values => { Type(boxes, values); App.Click(write); };
+
+                typeAndWrite(new[] { "1.5", "2.25", "0.125" });
                 Assert.Equal(AppStrings.PidBoxWriteOkText, App.Answer(DialogResult.OK));
                 Assert.Equal(new[] { 1.5f, 2.25f, 0.125f }, Read(boxes, read));
 
                 // A value that is not a number, or an EEPROM write that is not confirmed, sends nothing.
-                Type(boxes, "7", "abc", "9");
-                App.Click(write);
+                typeAndWrite(new[] { "7", "abc", "9" });
                 Assert.NotEqual(AppStrings.PidBoxWriteOkText, App.Answer(DialogResult.OK));
                 App.Ui(() => eeprom.Checked = true);
-                Type(boxes, "7", "8", "9");
-                App.Click(write);
+                typeAndWrite(new[] { "7", "8", "9" });
                 Assert.Equal(AppStrings.PidBoxEepromText, App.Answer(DialogResult.Cancel));
                 Assert.Equal(new[] { 1.5f, 2.25f, 0.125f }, Read(boxes, read));
 
-                Type(boxes, "7", "8", "9");
-                App.Click(write);
+                typeAndWrite(new[] { "7", "8", "9" });
                 Assert.Equal(AppStrings.PidBoxEepromText, App.Answer(DialogResult.OK));
                 Assert.Equal(AppStrings.PidBoxWriteOkText, App.Answer(DialogResult.OK));
                 Assert.Equal(new[] { 7f, 8f, 9f }, Read(boxes, read));
