@@ -242,16 +242,27 @@ namespace FENTEDOR
 
 				if (this.WriteCounter == this.BufferLength)
 				{
-					WriteData(this.DataBuffer);
+					bool isWritten = WriteData(this.DataBuffer);
 					this.WriteCounter = 0;
 					this.DataBuffer = new DataPacket[this.BufferLength];
-					OnMeasurementSave();
+					if (isWritten)
+						OnMeasurementSave();
 				}
 			}
 		}
 
 		private void IoManager_IoCancelled(object sender, IoCancelledEventArgs e)
 		{
+			// Packets still in the save buffer when the run ends are written too, so a stop, a
+			// single reading or a failure loses none of them.
+			if (this.WriteCounter > 0)
+			{
+				DataPacket[] dataBuffer = this.DataBuffer;
+				Array.Resize(ref dataBuffer, this.WriteCounter);
+				this.WriteCounter = 0;
+				if (WriteData(dataBuffer))
+					OnMeasurementSave();
+			}
 			// An error raises MeasurementFail and a cancel raises MeasurementStop. Otherwise
 			// neither is raised. Polling resumes in every case.
 			if (e.Error != null)
@@ -288,7 +299,7 @@ namespace FENTEDOR
 							int lineCount = 0;
 							// The first pass only counts lines to size the arrays. An empty file
 							// gives a packet of length zero.
-							using (StreamReader sr = new StreamReader(File.Open(OpenFileDialog1.FileName, FileMode.Open)))
+							using (StreamReader sr = new StreamReader(File.Open(OpenFileDialog1.FileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
 							{
 								while (sr.ReadLine() != null)
 									lineCount++;
@@ -301,7 +312,7 @@ namespace FENTEDOR
 							double[] Ts = new double[lineCount];
 							double[] Ta = new double[lineCount];
 
-							using (StreamReader sr = new StreamReader(File.Open(OpenFileDialog1.FileName, FileMode.Open)))
+							using (StreamReader sr = new StreamReader(File.Open(OpenFileDialog1.FileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
 							{
 								for (int i = 0; i < lineCount; i++)
 								{
@@ -393,10 +404,10 @@ namespace FENTEDOR
 
 
 
-		private void WriteData(DataPacket[] vDataPacket)
+		private bool WriteData(DataPacket[] vDataPacket)
 		{
-			// Any I/O failure is swallowed here. The caller still clears the buffer and raises
-			// MeasurementSave.
+			// An I/O failure shows the save-error message and returns false. The caller still
+			// clears the buffer, but raises MeasurementSave only when the packets were written.
 			try
 			{
 				// The widths 14, 14, 14, 14, 12 and 12, with one space between fields, must stay
@@ -457,7 +468,7 @@ namespace FENTEDOR
 						}
 					}
 
-					return;
+					return true;
 				}
 
 				using (StreamWriter Writer = new StreamWriter(File.Open(vDataPacket[0].FileName, FileMode.Append, FileAccess.Write)))
@@ -477,8 +488,10 @@ namespace FENTEDOR
 			}
 			catch (Exception)
 			{
-				// Ничего не происходит
+				MessageBox.Show(AppStrings.SignalManagerSaveErrorText, AppMainForm.AppName, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				return false;
 			}
+			return true;
 		}
 	}
 }

@@ -55,6 +55,25 @@ namespace FENTEDOR
         }
 
         /// <summary>
+        /// Shown when measurement data cannot be appended to the day's file.
+        /// </summary>
+        public static string SignalManagerSaveErrorText
+        {
+            get
+            {
+                switch (AppMainForm.AppLanguage)
+                {
+                    case Language.English:
+                        return "The measurement cannot be saved.";
+                    case Language.Bulgarian:
+                        return "Измерването не може да бъде записано.";
+                    default:
+                        return "The measurement cannot be saved.";
+                };
+            }
+        }
+
+        /// <summary>
         /// Upper case is used in both languages so the warning stands out in the menu strip.
         /// </summary>
         public static string MenuStripDeviceStatusText

@@ -160,6 +160,20 @@ namespace FENTEDOR.Tests
                 App.Ui(() => save.Checked = false);
                 App.MeasureOnce("RbCalibration");
                 Assert.Equal(lines.Length, File.ReadAllLines(file).Length);
+
+                // A day's file that can't be written gives the save error, not the saved status.
+                App.Ui(() => save.Checked = true);
+                using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.None))
+                {
+                    App.Ui(() => App.StartStop.PerformClick());
+                    Assert.Equal(AppStrings.SignalManagerSaveErrorText, App.Answer(DialogResult.OK));
+                    App.WaitUntil(() => App.Status == AppStrings.StatusBarStopText, "the run to stop");
+                }
+
+                // The readings still in the buffer when a run ends are saved too.
+                App.Ui(() => App.Combo("1").SelectedIndex = (int)SavePoints.Pts10);
+                App.MeasureOnce("RbCalibration");
+                Assert.Equal(lines.Length + 1, File.ReadAllLines(file).Length);
             }
             finally
             {
