@@ -24,7 +24,7 @@ namespace FENTEDOR
 			VectorPID = new float[] { 40.0f, 10.0f, 3e-3f };
 			// These defaults form three rows of three matrix terms plus one offset each: an
 			// identity matrix with zero offsets, in the order GetCalibration reads them.
-			VectorCalibration = new float[] { 1.0f, 0.0f, 0.0f, 0.0f, 1.0f, 0.0f, 0.0f, 0.0f, 1.0f, 0.0f, 0.0f, 0.0f };
+			VectorCalibration = new float[] { 1.0f, 0.0f, 0.0f, 0.0f, 0.0f, 1.0f, 0.0f, 0.0f, 0.0f, 0.0f, 1.0f, 0.0f };
 			backWorker.WorkerReportsProgress = true;
 			backWorker.WorkerSupportsCancellation = true;
 			backWorker.DoWork += new DoWorkEventHandler(backWorker_DoWork);
@@ -120,21 +120,24 @@ namespace FENTEDOR
 		{
 			// Indices outside 0 to 9 leave the current settings unchanged. Example: index 7 asks
 			// the device for 99 points per read and averages 4 reads on the host.
-			switch (index)
+			lock (IoSettingsLock)
 			{
-				case 0: IoPoints = 1; IoCycles = 1; break;
-				case 1: IoPoints = 3; IoCycles = 1; break;
-				case 2: IoPoints = 9; IoCycles = 1; break;
-				case 3: IoPoints = 19; IoCycles = 1; break;
-				case 4: IoPoints = 39; IoCycles = 1; break;
-				case 5: IoPoints = 99; IoCycles = 1; break;
-				// From index 6 on, the point count stays at 99 and only the host cycle count
-				// grows.
-				case 6: IoPoints = 99; IoCycles = 2; break;
-				case 7: IoPoints = 99; IoCycles = 4; break;
-				case 8: IoPoints = 99; IoCycles = 6; break;
-				case 9: IoPoints = 99; IoCycles = 12; break;
-				default: return;
+				switch (index)
+				{
+					case 0: IoPoints = 1; IoCycles = 1; break;
+					case 1: IoPoints = 3; IoCycles = 1; break;
+					case 2: IoPoints = 9; IoCycles = 1; break;
+					case 3: IoPoints = 19; IoCycles = 1; break;
+					case 4: IoPoints = 39; IoCycles = 1; break;
+					case 5: IoPoints = 99; IoCycles = 1; break;
+					// From index 6 on, the point count stays at 99 and only the host cycle count
+					// grows.
+					case 6: IoPoints = 99; IoCycles = 2; break;
+					case 7: IoPoints = 99; IoCycles = 4; break;
+					case 8: IoPoints = 99; IoCycles = 6; break;
+					case 9: IoPoints = 99; IoCycles = 12; break;
+					default: return;
+				}
 			}
 		}
 		/// <summary>
@@ -215,6 +218,10 @@ namespace FENTEDOR
 		/// </summary>
 		private int IoCycles;
 		/// <summary>
+		/// Guards IoPoints and IoCycles, which the interface thread sets and the worker reads as a pair.
+		/// </summary>
+		private readonly object IoSettingsLock = new object();
+		/// <summary>
 		/// Переменная булева типа, описывающая состоянии процесса запросов к контроллеру магнитометра.
 		/// </summary>
 		private bool IsRunning;
@@ -272,7 +279,7 @@ namespace FENTEDOR
 				byte[] bufferOUT = new byte[BYTES_TO_WRITE];
 				byte tempIoPoints;
 				int tempIoCycles;
-				lock (new object())
+				lock (IoSettingsLock)
 				{
 					tempIoPoints = IoPoints;
 					tempIoCycles = IoCycles;
@@ -384,7 +391,7 @@ namespace FENTEDOR
 				byte[] bufferOUT = new byte[BYTES_TO_WRITE];
 				byte tempIoPoints;
 				int tempIoCycles;
-				lock (new object())
+				lock (IoSettingsLock)
 				{
 					tempIoPoints = IoPoints;
 					tempIoCycles = IoCycles;
@@ -484,7 +491,7 @@ namespace FENTEDOR
 				byte[] bufferOUT = new byte[BYTES_TO_WRITE];
 				byte tempIoPoints;
 				int tempIoCycles;
-				lock (new object())
+				lock (IoSettingsLock)
 				{
 					tempIoPoints = IoPoints;
 					tempIoCycles = IoCycles;
