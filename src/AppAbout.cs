@@ -99,16 +99,19 @@ namespace FENTEDOR
         {
             Graphics g = e.Graphics;
             Font font = new Font("MS Sans Serif", 8, FontStyle.Bold);
+            Font fontName = new Font("MS Sans Serif", 12, FontStyle.Bold);
             Brush brush = SystemBrushes.ControlText;
 
             g.DrawString(AppMainForm.AppName + "™",
-                         new Font("MS Sans Serif", 12, FontStyle.Bold), brush, 156, 30);
+                         fontName, brush, 156, 30);
             g.DrawString(AppStrings.AboutBoxVersionText + " 1.3", font, brush, 170, 70);
             // This line uses the form's Font, while the version line uses the bold font created
             // above.
             g.DrawString("Copyright © 2025 " + AppStrings.AboutBoxCopyrightText, Font, brush, 15, 130);
             g.DrawLine(SystemPens.ControlDark, 15, 173, 335, 173);
             g.DrawLine(SystemPens.ControlLightLight, 15, 174, 335, 174);
+            fontName.Dispose();
+            font.Dispose();
         }
 
         protected override void OnClosed(EventArgs e)

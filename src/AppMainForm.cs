@@ -260,7 +260,10 @@ namespace FENTEDOR
 
                                 // Save the snapshot
                                 bm.Save(saveFile.FileName, System.Drawing.Imaging.ImageFormat.Png);
+                                g.Dispose();
+                                bm.Dispose();
                             }
+                            saveFile.Dispose();
                         }
                         catch (Exception)
                         {

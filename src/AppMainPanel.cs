@@ -288,6 +288,8 @@ namespace FENTEDOR
 
             private Point[] RightArrowPoints;
             private Point[] LeftArrowPoints;
+            /// <summary>The tooltip of the current hover, released when the mouse leaves.</summary>
+            private ToolTip ToolTipCollapseMarkers;
             //=========================
             public CollapseMarkerH()
             {
@@ -342,11 +344,12 @@ namespace FENTEDOR
                 ArrowColor = SystemColors.ControlText;
                 Refresh();
                 //Tool Tips
-                ToolTip ToolTipCollapseMarkers = new ToolTip();
+                ToolTipCollapseMarkers = new ToolTip();
                 ToolTipCollapseMarkers.SetToolTip(this, AppStrings.MainPanelCollapseMarkerMagneticTtText);
             }
             protected override void OnMouseLeave(System.EventArgs e)
             {
+                ToolTipCollapseMarkers?.Dispose();
                 IsSelected = false;
                 ArrowColor = SystemColors.ControlDark;
                 Refresh();
@@ -375,6 +378,8 @@ namespace FENTEDOR
 
             private Point[] UpArrowPoints;
             private Point[] DownArrowPoints;
+            /// <summary>The tooltip of the current hover, released when the mouse leaves.</summary>
+            private ToolTip ToolTipCollapseMarkers;
             //=========================
             public CollapseMarkerV()
             {
@@ -425,11 +430,12 @@ namespace FENTEDOR
                 ArrowColor = SystemColors.ControlText;
                 Refresh();
                 //Tool Tips
-                ToolTip ToolTipCollapseMarkers = new ToolTip();
+                ToolTipCollapseMarkers = new ToolTip();
                 ToolTipCollapseMarkers.SetToolTip(this, AppStrings.MainPanelCollapseMarkerTemperatureTtText);
             }
             protected override void OnMouseLeave(System.EventArgs e)
             {
+                ToolTipCollapseMarkers?.Dispose();
                 IsSelected = false;
                 ArrowColor = SystemColors.ControlDark;
                 Refresh();

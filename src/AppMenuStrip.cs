@@ -187,8 +187,9 @@ namespace FENTEDOR
                 // The width is measured with the control's Font, but the text is drawn in bold MS
                 // Sans Serif 8, so the margin is only exact when the two fonts match.
                 float width = g.MeasureString(DeviceStatusText, Font).Width + 10f;
-                g.DrawString(DeviceStatusText, new Font("MS Sans Serif", 8, FontStyle.Bold),
-                             Brushes.Red, ClientSize.Width - width, 5f);
+                using (Font font = new Font("MS Sans Serif", 8, FontStyle.Bold))
+                    g.DrawString(DeviceStatusText, font,
+                                 Brushes.Red, ClientSize.Width - width, 5f);
             }
         }
 

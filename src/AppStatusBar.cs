@@ -105,6 +105,7 @@ namespace FENTEDOR
 			Graphics g = e.Graphics;                      
             // Only the invalidated clip area is filled, so partial repaints stay cheap.
             g.FillRectangle(b, e.ClipRectangle);
+            b.Dispose();
 		}
 
         //

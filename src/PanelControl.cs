@@ -800,6 +800,7 @@ namespace FENTEDOR
                 g.RotateTransform(9.0f * Counter);
                 g.FillEllipse(lgb, -3, +1, 8, 8);
                 g.ResetTransform();
+                lgb.Dispose();
             }
 
             /// <summary>

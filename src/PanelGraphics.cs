@@ -190,6 +190,8 @@ namespace FENTEDOR
 				g.DrawLine(penGridTick, 0, i * ch, 5, i * ch);
 				g.DrawLine(penGridTick, pbGraphic.ClientSize.Width - 6, i * ch, pbGraphic.ClientSize.Width - 1, i * ch);
 			}
+			penGridTick.Dispose();
+			penGridLineH.Dispose();
 		}
 
 		private void DrawGridNumbsAndLabels(System.Drawing.Graphics g)
@@ -259,13 +261,13 @@ namespace FENTEDOR
 			if (IsVisibleX  &&  DataX != null)
             {
 				//...Prepare for drawing.
-				Jx = (float)(pbGraphic.Width - 1) / (float)(MaxDataLength - 1);
+				Jx = (float)(pbGraphic.ClientSize.Width - 1) / (float)(MaxDataLength - 1);
 				// Vertical mapping: value v goes to y = Jo + Jy * v, so +MaxValueV reaches the top
 				// and -MaxValueV the bottom. With a height of 401 and MaxValueV = 10, Jo = 200 and
 				// Jy = -20, so v = 10 gives y = 0 and v = -10 gives y = 400. Larger values are
 				// drawn outside the box.
-				Jy = -0.5f * (pbGraphic.Height - 1) / (float)MaxValueV;
-				Jo = 0.5f * (pbGraphic.Height - 1);
+				Jy = -0.5f * (pbGraphic.ClientSize.Height - 1) / (float)MaxValueV;
+				Jo = 0.5f * (pbGraphic.ClientSize.Height - 1);
 
 				//...Compute points.
 				System.Drawing.PointF[] Points = new System.Drawing.PointF[DataX.Length];
@@ -279,20 +281,20 @@ namespace FENTEDOR
 				//...Draw.
 				if (Points.Length == 1)
 				{
-					g.DrawEllipse(new System.Drawing.Pen(AppMainForm.ColorX, s), Points[0].X, Points[0].Y, s, s);
+					using (System.Drawing.Pen pen = new System.Drawing.Pen(AppMainForm.ColorX, s)) g.DrawEllipse(pen, Points[0].X, Points[0].Y, s, s);
 				}
 				else
 				{
-					g.DrawLines(new System.Drawing.Pen(AppMainForm.ColorX, s), Points);
+					using (System.Drawing.Pen pen = new System.Drawing.Pen(AppMainForm.ColorX, s)) g.DrawLines(pen, Points);
 				}
 			}
 
 			if (IsVisibleY  &&  DataY != null)
 			{
 				//...Prepare for drawing.
-				Jx = (float)(pbGraphic.Width - 1) / (float)(MaxDataLength - 1);
-				Jy = -0.5f * (pbGraphic.Height - 1) / (float)MaxValueV;
-				Jo = 0.5f * (pbGraphic.Height - 1);
+				Jx = (float)(pbGraphic.ClientSize.Width - 1) / (float)(MaxDataLength - 1);
+				Jy = -0.5f * (pbGraphic.ClientSize.Height - 1) / (float)MaxValueV;
+				Jo = 0.5f * (pbGraphic.ClientSize.Height - 1);
 
 				//...Compute points.
 				System.Drawing.PointF[] Points = new System.Drawing.PointF[DataY.Length];
@@ -306,20 +308,20 @@ namespace FENTEDOR
 				//...Draw.
 				if (Points.Length == 1)
 				{
-					g.DrawEllipse(new System.Drawing.Pen(AppMainForm.ColorY, s), Points[0].X, Points[0].Y, s, s);
+					using (System.Drawing.Pen pen = new System.Drawing.Pen(AppMainForm.ColorY, s)) g.DrawEllipse(pen, Points[0].X, Points[0].Y, s, s);
 				}
 				else
 				{
-					g.DrawLines(new System.Drawing.Pen(AppMainForm.ColorY, s), Points);
+					using (System.Drawing.Pen pen = new System.Drawing.Pen(AppMainForm.ColorY, s)) g.DrawLines(pen, Points);
 				}
 			}
 			
 			if (IsVisibleZ  &&  DataZ != null)
 			{
 				//...Prepare for drawing.
-				Jx = (float)(pbGraphic.Width - 1) / (float)(MaxDataLength - 1);
-				Jy = -0.5f * (pbGraphic.Height - 1) / (float)MaxValueV;
-				Jo = 0.5f * (pbGraphic.Height - 1);
+				Jx = (float)(pbGraphic.ClientSize.Width - 1) / (float)(MaxDataLength - 1);
+				Jy = -0.5f * (pbGraphic.ClientSize.Height - 1) / (float)MaxValueV;
+				Jo = 0.5f * (pbGraphic.ClientSize.Height - 1);
 
 				//...Compute points.
 				System.Drawing.PointF[] Points = new System.Drawing.PointF[DataZ.Length];
@@ -333,20 +335,20 @@ namespace FENTEDOR
 				//...Draw.
 				if (Points.Length == 1)
 				{
-					g.DrawEllipse(new System.Drawing.Pen(AppMainForm.ColorZ, s), Points[0].X, Points[0].Y, s, s);
+					using (System.Drawing.Pen pen = new System.Drawing.Pen(AppMainForm.ColorZ, s)) g.DrawEllipse(pen, Points[0].X, Points[0].Y, s, s);
 				}
 				else
 				{
-					g.DrawLines(new System.Drawing.Pen(AppMainForm.ColorZ, s), Points);
+					using (System.Drawing.Pen pen = new System.Drawing.Pen(AppMainForm.ColorZ, s)) g.DrawLines(pen, Points);
 				}
 			}
 			
 			if (IsVisibleB  &&  DataB != null)
 			{
 				//...Prepare for drawing.
-				Jx = (float)(pbGraphic.Width - 1) / (float)(MaxDataLength - 1);
-				Jy = -0.5f * (pbGraphic.Height - 1) / (float)MaxValueV;
-				Jo = 0.5f * (pbGraphic.Height - 1);
+				Jx = (float)(pbGraphic.ClientSize.Width - 1) / (float)(MaxDataLength - 1);
+				Jy = -0.5f * (pbGraphic.ClientSize.Height - 1) / (float)MaxValueV;
+				Jo = 0.5f * (pbGraphic.ClientSize.Height - 1);
 
 				//...Compute points.
 				System.Drawing.PointF[] Points = new System.Drawing.PointF[DataB.Length];
@@ -360,11 +362,11 @@ namespace FENTEDOR
 				//...Draw.
 				if (Points.Length == 1)
 				{
-					g.DrawEllipse(new System.Drawing.Pen(AppMainForm.ColorB, s), Points[0].X, Points[0].Y, s, s);
+					using (System.Drawing.Pen pen = new System.Drawing.Pen(AppMainForm.ColorB, s)) g.DrawEllipse(pen, Points[0].X, Points[0].Y, s, s);
 				}
 				else
 				{
-					g.DrawLines(new System.Drawing.Pen(AppMainForm.ColorB, s), Points);
+					using (System.Drawing.Pen pen = new System.Drawing.Pen(AppMainForm.ColorB, s)) g.DrawLines(pen, Points);
 				}
 			}
 		}

@@ -137,6 +137,8 @@ namespace FENTEDOR
                 g.DrawLine(penNormal, 0.0f, i * DP, 5.0f, i * DP);
                 g.DrawLine(penNormal, pbGraphic.ClientSize.Width - 6.0f, i * DP, pbGraphic.ClientSize.Width - 1.0f, i * DP);
             }
+            penNormal.Dispose();
+            penDash.Dispose();
         }
 
         private void DrawGridNumbsAndLabels(Graphics g)
@@ -192,7 +194,7 @@ namespace FENTEDOR
             float j  = 0.0f;
             float dx = 0.0f;
             float sw = 1.0f;
-            float sh = pbGraphic.Height - 1.0f;
+            float sh = pbGraphic.ClientSize.Height - 1.0f;
             float dy = MaxValueV - MinValueV;
 
             // Ts channel
@@ -201,7 +203,7 @@ namespace FENTEDOR
                 // The x spacing is fixed by the full buffer length, not the current data length,
                 // so a partial buffer fills only the left part of the plot. For example, 801 px
                 // wide with 1800 points gives 800/1799 ≈ 0.445 px per sample.
-                dx = (pbGraphic.Width - 1.0f) / (MaxDataLength - 1.0f);
+                dx = (pbGraphic.ClientSize.Width - 1.0f) / (MaxDataLength - 1.0f);
 
                 PointF[] Yxs = new PointF[DataTs.Length];
 
@@ -218,15 +220,15 @@ namespace FENTEDOR
                 // DrawLines needs at least two points, so a single sample is drawn as a dot. An
                 // empty array reaches DrawLines with no points.
                 if (Yxs.Length == 1)
-                    g.DrawEllipse(new Pen(AppMainForm.ColorTs, sw), Yxs[0].X, Yxs[0].Y, sw, sw);
+                    using (Pen pen = new Pen(AppMainForm.ColorTs, sw)) g.DrawEllipse(pen, Yxs[0].X, Yxs[0].Y, sw, sw);
                 else
-                    g.DrawLines(new Pen(AppMainForm.ColorTs, sw), Yxs);
+                    using (Pen pen = new Pen(AppMainForm.ColorTs, sw)) g.DrawLines(pen, Yxs);
             }
   
             // Ta channel
             if (IsVisibleTa && DataTa != null)
             {
-                dx = (pbGraphic.Width - 1.0f) / (MaxDataLength - 1.0f);
+                dx = (pbGraphic.ClientSize.Width - 1.0f) / (MaxDataLength - 1.0f);
 
                 PointF[] Ys = new PointF[DataTa.Length];
 
@@ -239,9 +241,9 @@ namespace FENTEDOR
                 }
 
                 if (Ys.Length == 1)
-                    g.DrawEllipse(new Pen(AppMainForm.ColorTa, sw), Ys[0].X, Ys[0].Y, sw, sw);
+                    using (Pen pen = new Pen(AppMainForm.ColorTa, sw)) g.DrawEllipse(pen, Ys[0].X, Ys[0].Y, sw, sw);
                 else
-                    g.DrawLines(new Pen(AppMainForm.ColorTa, sw), Ys);
+                    using (Pen pen = new Pen(AppMainForm.ColorTa, sw)) g.DrawLines(pen, Ys);
             }
   		}
 
