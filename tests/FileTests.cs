@@ -81,12 +81,11 @@ namespace FENTEDOR.Tests
 
             SignalPacket packet = OpenFromPanel(file);
             Assert.Equal(2, packet.MaxLength);
+            // The two readings are the readings file's two lines, in either order.
             Assert.Equal(6.0, packet.DataX[0] + packet.DataX[1]);
-            Assert.Equal(packet.DataX[0] + 1, packet.DataY[0]);
-            Assert.Equal(packet.DataX[0] + 2, packet.DataZ[0]);
-            Assert.Equal(packet.DataX[0] + 3, packet.DataB[0]);
-            Assert.Equal(packet.DataX[1] + 24, packet.DataTs[1]);
-            Assert.Equal(packet.DataX[1] + 25, packet.DataTa[1]);
+            for (int i = 0; i < 2; i++)
+                Assert.Equal(packet.DataX[i] == 1 ? new double[] { 1, 2, 3, 4, 25, 26 } : new double[] { 5, 6, 7, 8, 27, 28 },
+                             new[] { packet.DataX[i], packet.DataY[i], packet.DataZ[i], packet.DataB[i], packet.DataTs[i], packet.DataTa[i] });
 
             string shortFile = Path.Combine(Environment.CurrentDirectory, "short.txt");
             File.WriteAllText(shortFile, File.ReadAllLines(file)[0].Substring(0, 80) + "\n");
