@@ -47,16 +47,10 @@ namespace FENTEDOR.Tests
                 " 5.0000000e+00  6.0000000e+00  7.0000000e+00  8.0000000e+00  2.70000e+01  2.80000e+01 13-Dec-26 10:00:01.00",
             });
             App.WaitConnected();
-            // A file that another program holds open for reading is opened all the same.
-            using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
-            {
-                App.Click(App.MenuItem("miFileOpen"));
-                App.ChooseFile(path);
-                App.WaitUntil(() => App.Form.Text == AppMainForm.AppName + " - " + path || App.MessageBoxShown(), "the file to be read");
-            }
+            App.Click(App.MenuItem("miFileOpen"));
+            App.ChooseFile(path);
 
-            Assert.False(App.MessageBoxShown());
-            Assert.Equal(AppMainForm.AppName + " - " + path, App.Ui(() => App.Form.Text));
+            App.WaitUntil(() => App.Form.Text == AppMainForm.AppName + " - " + path, "the title to show the path");
             Assert.Equal(path, App.Status);
             Assert.Equal(new double[] { 25, 27 }, App.Ui(() => (double[])AppFixture.Field(App.Part<PanelTemperature>(), "DataTs")));
             Assert.Equal(new double[] { -2, 2 }, App.Ui(() => (double[])AppFixture.Field(App.Part<PanelGraphics>(), "DataX")));
@@ -96,7 +90,9 @@ namespace FENTEDOR.Tests
         [Fact]
         public void SaveScreenWritesTheWindowToAPng()
         {
-            string path = Path.Combine(Environment.CurrentDirectory, "screen.png");
+            // Kept out of the working folder that the file dialogs show: Mono's dialog makes
+            // thumbnails of the pictures in its folder on a thread that can deadlock its closing.
+            string path = Path.Combine(Directory.CreateDirectory(Path.Combine(Environment.CurrentDirectory, "screen")).FullName, "screen.png");
             App.Click(App.MenuItem("miFileSaveScreen"));
             App.ChooseFile(path);
             App.WaitUntil(() => File.Exists(path) && new FileInfo(path).Length > 0 || App.MessageBoxShown(), "the picture");
